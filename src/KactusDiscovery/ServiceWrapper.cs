@@ -1,0 +1,20 @@
+using System;
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+	/// <summary>
+	/// Creates a WCF session channel to the app server at net.tcp://valueA:valueB/ followed by the
+	/// contract's name without its leading I, for example net.tcp://host:8731/KNmElvarioWCF.
+	/// </summary>
+	public class ServiceWrapper<T>
+	{
+		public T Channel { get; private set; }
+
+		public ServiceWrapper(string valueA, string valueB)
+		{
+			EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name.Substring(1));
+			Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address).CreateChannel();
+		}
+	}
+}
