@@ -1,0 +1,53 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace KNmElvarioBD.Tests
+{
+	/// <summary>
+	/// Runs the stand-in app server under mono on a loopback port, with the user ana=clave, until
+	/// it is disposed.
+	/// </summary>
+	public class AppServerProcess : IDisposable
+	{
+		public readonly int Port;
+		private readonly Process process;
+
+		public AppServerProcess() : this(FreePort())
+		{
+		}
+
+		internal AppServerProcess(int port)
+		{
+			Port = port;
+			string exe = Path.Combine(AppContext.BaseDirectory, "../../../../stubs/AppServer/bin/Debug/net48/AppServer.exe");
+			ProcessStartInfo start = new ProcessStartInfo("mono", exe + " " + port + " ana=clave");
+			start.RedirectStandardOutput = true;
+			ManualResetEventSlim listening = new ManualResetEventSlim();
+			process = new Process { StartInfo = start };
+			process.OutputDataReceived += (sender, e) => { if (e.Data != null && e.Data.StartsWith("listening")) listening.Set(); };
+			process.Start();
+			process.BeginOutputReadLine();
+			if (!listening.Wait(TimeSpan.FromSeconds(30)))
+				throw new TimeoutException("the stand-in app server did not start");
+		}
+
+		public static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
+
+		public void Dispose()
+		{
+			process.Kill();
+			process.WaitForExit();
+		}
+	}
+}
