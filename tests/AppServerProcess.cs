@@ -24,7 +24,7 @@ namespace KNmElvarioBD.Tests
 		{
 			Port = port;
 			string exe = Path.Combine(AppContext.BaseDirectory, "../../../../stubs/AppServer/bin/Debug/net48/AppServer.exe");
-			ProcessStartInfo start = new ProcessStartInfo("mono", exe + " " + port + " ana=clave");
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " ana=clave");
 			start.RedirectStandardOutput = true;
 			ManualResetEventSlim listening = new ManualResetEventSlim();
 			process = new Process { StartInfo = start };
