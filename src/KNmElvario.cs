@@ -74,11 +74,10 @@ namespace KNmElvarioBD
 				object aux = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return aux == null ? DBNull.Value : aux;
 			}
-			catch (System.TimeoutException) 
+			catch (System.TimeoutException except) 
 			{
-				InicializaServer();
-				object aux = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return aux == null ? DBNull.Value : aux;         
+				// Not retried: the server may already have applied the delta.
+				throw new System.Runtime.InteropServices.COMException(except.GetType().FullName + this.Message);
 			} 
 			catch (Exception excepg) 
 			{
@@ -289,8 +288,10 @@ namespace KNmElvarioBD
 
 			g_valueA = valueA;
 			g_valueB = valueB;
-		    // Keeps the two values for reconnects and replaces the channel every time. Any call
-		    // made afterwards uses the new session, so a login is needed again.
+		    // Keeps the two values for reconnects and replaces the channel every time, aborting the
+		    // old one. Any call made afterwards uses the new session, so a login is needed again.
+		    if (com != null)
+		        ((System.ServiceModel.IClientChannel)com).Abort();
 		    com = new KactusDiscovery.ServiceWrapper<IKNmElvarioWCF>(valueA,valueB).Channel;
 		}
 		
@@ -502,8 +503,8 @@ namespace KNmElvarioBD
 		}
 
 		/// <summary>
-		/// The only payroll call that reconnects and retries. The input is cast again inside each
-		/// retry branch.
+		/// The only payroll call that reconnects and retries, after a communication error. The input
+		/// is cast again inside the retry branch.
 		/// </summary>
 		public  int EjecutarSQL(Object pDataIN, out Object pDataOUT, out string pStError)
 		{
@@ -528,14 +529,10 @@ namespace KNmElvarioBD
                 pDataOUT = outData;
                 return result;
 			}
-			catch (System.TimeoutException) 
+			catch (System.TimeoutException excep) 
 			{
-				InicializaServer();
-				object[] inData = (System.Object[])pDataIN;
-                object[] outData;
-				int result = com.EjecutarSQL(inData, out outData, out pStError);
-                pDataOUT = outData;
-                return result;
+				// Not retried: the server may still carry out the statement.
+				throw new System.Runtime.InteropServices.COMException(excep.GetType().FullName + "  " + this.Message);
 			} 
 			catch (Exception excepg) 
 			{

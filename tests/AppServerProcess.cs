@@ -3,7 +3,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace KNmElvarioBD.Tests
 {
@@ -42,6 +44,19 @@ namespace KNmElvarioBD.Tests
 			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
 			return port;
+		}
+
+		[DllImport("libc")]
+		private static extern int kill(int pid, int signal);
+
+		/// <summary>
+		/// Stops the server (SIGSTOP) for the given time and then lets it go on (SIGCONT), as a busy
+		/// server would, with its connections kept open.
+		/// </summary>
+		public Task Pause(TimeSpan time)
+		{
+			kill(process.Id, 19);
+			return Task.Delay(time).ContinueWith(delay => kill(process.Id, 18));
 		}
 
 		public void Dispose()

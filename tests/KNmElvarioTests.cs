@@ -1,6 +1,9 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace KNmElvarioBD.Tests
@@ -121,6 +124,37 @@ namespace KNmElvarioBD.Tests
 			Assert.Equal(0, client.ProgramLogin(new Object[] { "ana", "clave" }, out dataOut, out txtError));
 			Assert.Equal(0, dataOut);
 			Assert.NotEmpty(txtError);
+		}
+
+		/// <summary>
+		/// Makes the call with one second to wait for its reply while the server is stopped for two,
+		/// so that the call reaches the server and times out before the server carries it out.
+		/// </summary>
+		private static COMException TimesOut(AppServerProcess server, KNmElvario client, Action<KNmElvario> call)
+		{
+			((IContextChannel)typeof(KNmElvario).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client)).OperationTimeout = TimeSpan.FromSeconds(1);
+			Task paused = server.Pause(TimeSpan.FromSeconds(2));
+			COMException error = Assert.Throws<COMException>(() => call(client));
+			paused.Wait();
+			return error;
+		}
+
+		[Fact]
+		public void AWriteThatTimesOutIsReportedAndNotRetried()
+		{
+			using (AppServerProcess busy = new AppServerProcess())
+			{
+				KNmElvario first = Login(busy.Port);
+				KNmElvario second = Login(busy.Port);
+				int errorCount;
+				object ownerData = null;
+				COMException error = TimesOut(busy, first, client => client.AS_ApplyUpdates("Una", new byte[] { 1 }, 0, out errorCount, ref ownerData));
+				Assert.StartsWith("System.TimeoutException", error.Message);
+				Object dataOut;
+				string txtError;
+				error = TimesOut(busy, second, client => client.EjecutarSQL(new Object[] { "update nomina" }, out dataOut, out txtError));
+				Assert.StartsWith("System.TimeoutException", error.Message);
+			}
 		}
 
 		[Fact]

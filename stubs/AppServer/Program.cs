@@ -34,7 +34,9 @@ namespace AppServer
 
 	/// <summary>
 	/// Mono sends the fault for an exception thrown by an operation without a RelatesTo header, so
-	/// the client cannot match it to its request. This builds the fault with that header.
+	/// the client cannot match it to its request. This builds the fault with that header. An error
+	/// outside an operation, such as a reply the client no longer reads, has no request and is
+	/// left as it is.
 	/// </summary>
 	public class FaultReply : IErrorHandler
 	{
@@ -45,6 +47,8 @@ namespace AppServer
 
 		public void ProvideFault(Exception error, MessageVersion version, ref Message fault)
 		{
+			if (OperationContext.Current == null)
+				return;
 			MessageFault content = MessageFault.CreateFault(new FaultCode("Receiver"), error.Message);
 			fault = Message.CreateMessage(version, content, "http://www.w3.org/2005/08/addressing/soap/fault");
 			fault.Headers.RelatesTo = OperationContext.Current.IncomingMessageHeaders.MessageId;
