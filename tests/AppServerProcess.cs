@@ -56,7 +56,31 @@ namespace KNmElvarioBD.Tests
 		public Task Pause(TimeSpan time)
 		{
 			kill(process.Id, 19);
+			while (!Stopped())
+				Thread.Sleep(10);
 			return Task.Delay(time).ContinueWith(delay => kill(process.Id, 18));
+		}
+
+		/// <summary>
+		/// The kernel stops a process's threads one after another, so a thread may still answer a call
+		/// just after the signal is sent; this tells when every thread shows the stopped state (T).
+		/// </summary>
+		private bool Stopped()
+		{
+			foreach (string task in Directory.GetDirectories("/proc/" + process.Id + "/task"))
+			{
+				try
+				{
+					string stat = File.ReadAllText(Path.Combine(task, "stat"));
+					if (stat[stat.LastIndexOf(')') + 2] != 'T')
+						return false;
+				}
+				catch (IOException)
+				{
+					// the thread has ended
+				}
+			}
+			return true;
 		}
 
 		public void Dispose()
