@@ -48,7 +48,7 @@ namespace KNmElvarioBD
 			// throw here; the retried call then fails on its own.
 			if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
 			{
-				throw new COMException((string)g_Txterror);
+				throw new COMException(g_Txterror);
 			}
 		}
 
@@ -456,8 +456,7 @@ namespace KNmElvarioBD
 			try
 			{
 				object[] ArrData = (System.Object[])pDataIN;
-			 	int result = com.GenerarRMT(ArrData);
-				return result;
+			 	return com.GenerarRMT(ArrData);
 			}
 			catch (FaultException exep) 
 			{
