@@ -98,18 +98,18 @@ namespace KNmElvarioBD
 			if (Params is System.DBNull)
 				Params = "";
 
-		    object[] ArrPArams;
+		    object[] ArrParams;
             if (Params is System.Object[] && !(Params is System.DBNull))
-                ArrPArams = (System.Object[])Params;
+                ArrParams = (System.Object[])Params;
             else
             {
-                ArrPArams = new Object[1];
-                ArrPArams[0] = Params;
+                ArrParams = new Object[1];
+                ArrParams[0] = Params;
             }
 
 		    try
 			{
-			    object aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ArrPArams, ref OwnerData);
+			    object aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ArrParams, ref OwnerData);
 				// Params is reset to "" after every call, so values the service writes back into
 				// the array are never handed to the caller.
 				Params = "";
@@ -122,14 +122,14 @@ namespace KNmElvarioBD
 			catch (System.ServiceModel.CommunicationException) 
 			{
 				InicializaServer();
-				object aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ArrPArams, ref OwnerData);
+				object aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ArrParams, ref OwnerData);
 				Params = "";
     			return aux;
 			}
 			catch (System.TimeoutException) 
 			{
 				InicializaServer();
-				object aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ArrPArams, ref OwnerData);
+				object aux = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref ArrParams, ref OwnerData);
 				Params = "";
     			return aux;  				   
 			} 
