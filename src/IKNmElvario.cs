@@ -12,7 +12,7 @@ namespace KNmElvarioBD
 	[Guid("FD893C76-A913-48A0-8D07-7D06F37EF9DE")]
 	public interface IKNmElvario 
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string host, string port);
 		int ProgramLogin(Object p_data_in, out Object p_data_out, out String p_txtError);
 		int Generic(Object pDataIN, out Object pDataOUT);
 		DateTime BuscarFechaServidor();

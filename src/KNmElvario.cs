@@ -25,8 +25,8 @@ namespace KNmElvarioBD
 		private Object g_data_in;
 		private Object g_data_out;
 		private String g_Txterror;
-		private String g_valueA;
-		private String g_valueB;
+		private String g_host;
+		private String g_port;
 		
 		
 		
@@ -41,7 +41,7 @@ namespace KNmElvarioBD
 		/// </summary>
 		private void InicializaServer()
 		{
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_host, g_port);
 			
 			// Only a login result of 1 is treated as a rejected login. ProgramLogin turns its own
 			// connection and timeout errors into 0, so a reconnect that cannot log in does not
@@ -283,16 +283,16 @@ namespace KNmElvarioBD
 
 
 		
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string host, string port)
 		{
 
-			g_valueA = valueA;
-			g_valueB = valueB;
+			g_host = host;
+			g_port = port;
 		    // Keeps the two values for reconnects and replaces the channel every time, aborting the
 		    // old one. Any call made afterwards uses the new session, so a login is needed again.
 		    if (com != null)
 		        ((System.ServiceModel.IClientChannel)com).Abort();
-		    com = new KactusDiscovery.ServiceWrapper<IKNmElvarioWCF>(valueA,valueB).Channel;
+		    com = new KactusDiscovery.ServiceWrapper<IKNmElvarioWCF>(host,port).Channel;
 		}
 		
 		
